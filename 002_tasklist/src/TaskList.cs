@@ -115,7 +115,7 @@ namespace tasklist
                 this.toolstrip1.Text = "ToolStrip1";
 
 
-                this.tsBtn1.Image = Image.FromFile("Resources\\newItem.bmp");
+                this.tsBtn1.Image = Image.FromFile("Resources/newItem.bmp");
                 this.tsBtn1.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
                 this.tsBtn1.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
                 this.tsBtn1.Name = "toolStripButton1";
@@ -123,7 +123,7 @@ namespace tasklist
                 this.tsBtn1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
                 this.tsBtn1.Click += new EventHandler(this.tsBtn1_Click);
 
-                this.tsBtn2.Image = Image.FromFile("Resources\\edittItem.bmp");
+                this.tsBtn2.Image = Image.FromFile("Resources/edittItem.bmp");
                 this.tsBtn2.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
                 this.tsBtn2.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
                 this.tsBtn2.Name = "toolStripButton2";
@@ -131,7 +131,7 @@ namespace tasklist
                 this.tsBtn2.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
                 this.tsBtn2.Click += new EventHandler(this.tsBtn2_Click);
 
-                this.tsBtn3.Image = Image.FromFile("Resources\\saveItem.bmp");
+                this.tsBtn3.Image = Image.FromFile("Resources/saveItem.bmp");
                 this.tsBtn3.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
                 this.tsBtn3.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
                 this.tsBtn3.Name = "toolStripButton3";
@@ -258,9 +258,9 @@ namespace tasklist
                         this.txtTaskList[i].BorderStyle = System.Windows.Forms.BorderStyle.None;
                         this.txtBoxTitle[i].BorderStyle = System.Windows.Forms.BorderStyle.None;
                         this.txtBoxTitle[i].BackColor = Color.LightGray;
-                        this.pbCategory[i].BackgroundImage = Image.FromFile("Resources\\agendaBG2.png");
+                        this.pbCategory[i].BackgroundImage = Image.FromFile("Resources/agendaBG2.png");
                         this.pbCategory[i].BackgroundImageLayout = ImageLayout.Stretch;
-                        this.pbTime[i].BackgroundImage = Image.FromFile("Resources\\agendaBG2.png");
+                        this.pbTime[i].BackgroundImage = Image.FromFile("Resources/agendaBG2.png");
                         this.pbTime[i].BackgroundImageLayout = ImageLayout.Stretch;
 
                         textBoxButtons[i].Width = 22;
