@@ -356,10 +356,10 @@ namespace tasklist
                             }
                             else
                             {
-                                // Taken when the time is "date" or the category is empty. A "date"
-                                // time shows the category badge only. A non-empty time here means
-                                // an empty category, and both badges are shown.
-                                if(retrieveTaskCat(splited[1])[0].Equals("date")||retrieveTaskCat(splited[1])[1].Length<=0)
+                                // Taken when the time is "date" or the category is set. A "date"
+                                // time shows the category badge only. A non-empty time here shows
+                                // both badges, an empty one the category badge alone.
+                                if(retrieveTaskCat(splited[1])[0].Equals("date")||retrieveTaskCat(splited[1])[1].Length>0)
                                 {
                                     if (retrieveTaskCat(splited[1])[0].Equals("date"))
                                     {
