@@ -124,7 +124,7 @@ namespace SqlExpress
                 {
                     MemoryStream message = new MemoryStream();
                     byte type = ReadMessage(message);
-                    BinaryReader r = new BinaryReader(new MemoryStream(message.ToArray()), Encoding.Unicode);
+                    byte[] payload = message.ToArray();
                     reply = new MemoryStream();
                     w = new BinaryWriter(reply, Encoding.Unicode);
                     if (type == 0x12)
@@ -134,16 +134,17 @@ namespace SqlExpress
                     }
                     else if (type == 0x10)
                     {
-                        Login(message.ToArray());
+                        Login(payload);
                     }
                     else if (type == 0x01)
                     {
-                        r.BaseStream.Position = r.ReadInt32();
-                        Execute(Encoding.Unicode.GetString(message.ToArray(), (int)r.BaseStream.Position, (int)(message.Length - r.BaseStream.Position)), new List<SqliteParameter>(), Done, Done);
+                        // A batch: ALL_HEADERS, whose first four bytes hold its length, then the SQL.
+                        int at = BitConverter.ToInt32(payload, 0);
+                        Execute(Encoding.Unicode.GetString(payload, at, payload.Length - at), new List<SqliteParameter>(), Done, Done);
                     }
                     else if (type == 0x03)
                     {
-                        Rpc(r);
+                        Rpc(new BinaryReader(new MemoryStream(payload), Encoding.Unicode));
                     }
                     else
                     {
@@ -272,9 +273,9 @@ namespace SqlExpress
             {
                 return DBNull.Value;
             }
-            if (type == 0x26)
+            if (type == 0x26 && length == 4)
             {
-                return length == 8 ? r.ReadInt64() : length == 4 ? r.ReadInt32() : length == 2 ? r.ReadInt16() : r.ReadByte();
+                return r.ReadInt32();
             }
             if (type == 0x6F && length == 8)
             {
