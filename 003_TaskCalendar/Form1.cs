@@ -12,6 +12,7 @@ namespace TaskCalendar
     {
         private CalendarGrid.CalendarGrid mainCalendar;
         private CalendarGrid.CalendarGrid[] miniCalendars;
+        private CalendarGrid.CalendarGrid[] calendars; //the main one and the minis
         private tasklist.tasklist taskList;
         private Button btnPrevious;
         private Button btnNext;
@@ -25,6 +26,7 @@ namespace TaskCalendar
         {
             this.mainCalendar = new CalendarGrid.CalendarGrid(0);
             this.miniCalendars = new CalendarGrid.CalendarGrid[] { new CalendarGrid.CalendarGrid(1), new CalendarGrid.CalendarGrid(2), new CalendarGrid.CalendarGrid(3) };
+            this.calendars = new CalendarGrid.CalendarGrid[] { mainCalendar, miniCalendars[0], miniCalendars[1], miniCalendars[2] };
             this.taskList = new tasklist.tasklist();
             this.btnPrevious = new Button();
             this.btnNext = new Button();
@@ -42,14 +44,15 @@ namespace TaskCalendar
             this.mainCalendar.Location = new Point(38, 10);
             this.mainCalendar.eventHandler += new CalendarGrid.SelectedDateChangedEventHandler(this.mainCalendar_DateSelected);
             this.mainCalendar.eventHandler2 += new CalendarGrid.DateDoubleClickedEventHandler(this.mainCalendar_DateDoubleClicked);
-            this.mainCalendar.eventHandler1 += new CalendarGrid.MiniCalendarClickedEventHandler(this.calendar_MiniCalendarClicked);
-            this.Controls.Add(this.mainCalendar);
             for (int i = 0; i < miniCalendars.Length; i++)
             {
                 this.miniCalendars[i].Location = new Point(38 + i * 220, 490);
                 this.miniCalendars[i].Size = new Size(200, 180);
-                this.miniCalendars[i].eventHandler1 += new CalendarGrid.MiniCalendarClickedEventHandler(this.calendar_MiniCalendarClicked);
-                this.Controls.Add(this.miniCalendars[i]);
+            }
+            foreach (CalendarGrid.CalendarGrid calendar in calendars)
+            {
+                calendar.eventHandler1 += new CalendarGrid.MiniCalendarClickedEventHandler(this.calendar_MiniCalendarClicked);
+                this.Controls.Add(calendar);
             }
 
             this.taskList.Location = new Point(720, 10);
@@ -80,38 +83,34 @@ namespace TaskCalendar
 
         private void calendar_MiniCalendarClicked(object sender, CalendarGrid.MiniCalendarClickedEventArgs e1)
         {
-            mainCalendar.DateTimeInformer(e1.SelectedDateTimeReturner);
-            foreach (CalendarGrid.CalendarGrid mini in miniCalendars)
+            foreach (CalendarGrid.CalendarGrid calendar in calendars)
             {
-                mini.DateTimeInformer(e1.SelectedDateTimeReturner);
+                calendar.DateTimeInformer(e1.SelectedDateTimeReturner);
             }
             taskList.DateTimeInformer(e1.SelectedDateTimeReturner);
         }
 
         private void taskList_TasksChanged(object sender, tasklist.TextBoxCleanedEventArgs e)
         {
-            mainCalendar.invalidatePicBox();
-            foreach (CalendarGrid.CalendarGrid mini in miniCalendars)
+            foreach (CalendarGrid.CalendarGrid calendar in calendars)
             {
-                mini.invalidatePicBox();
+                calendar.invalidatePicBox();
             }
         }
 
         private void btnPrevious_Click(object sender, EventArgs e)
         {
-            mainCalendar.p_monthDecrementer();
-            foreach (CalendarGrid.CalendarGrid mini in miniCalendars)
+            foreach (CalendarGrid.CalendarGrid calendar in calendars)
             {
-                mini.p_monthDecrementer();
+                calendar.p_monthDecrementer();
             }
         }
 
         private void btnNext_Click(object sender, EventArgs e)
         {
-            mainCalendar.p_monthIncrementer();
-            foreach (CalendarGrid.CalendarGrid mini in miniCalendars)
+            foreach (CalendarGrid.CalendarGrid calendar in calendars)
             {
-                mini.p_monthIncrementer();
+                calendar.p_monthIncrementer();
             }
         }
     }
