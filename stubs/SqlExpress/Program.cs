@@ -208,14 +208,12 @@ namespace SqlExpress
             // ibDatabase and cchDatabase of LOGIN7 name the Initial Catalog.
             int at = BitConverter.ToUInt16(login7, 68), length = BitConverter.ToUInt16(login7, 70);
             db = Program.OpenDatabase(Encoding.Unicode.GetString(login7, at, length * 2));
-            MemoryStream body = new MemoryStream();
-            BinaryWriter b = new BinaryWriter(body, Encoding.Unicode);
-            b.Write(new byte[] { 0x01, 0x74, 0x00, 0x00, 0x04 });
-            WriteBVarChar(b, "Microsoft SQL Server");
-            b.Write(new byte[] { 10, 50, 0x06, 0x40 });
-            w.Write(LoginAck);
-            w.Write((ushort)body.Length);
-            w.Write(body.ToArray());
+            WriteToken(LoginAck, b =>
+            {
+                b.Write(new byte[] { 0x01, 0x74, 0x00, 0x00, 0x04 });
+                WriteBVarChar(b, "Microsoft SQL Server");
+                b.Write(new byte[] { 10, 50, 0x06, 0x40 });
+            });
             // ENVCHANGE of the SQL collation, which SqlClient writes into every nvarchar parameter.
             w.Write(new byte[] { 0xE3, 8, 0, 7, 5 });
             w.Write(Collation);
@@ -354,20 +352,16 @@ namespace SqlExpress
             catch (SqliteException e)
             {
                 Match missing = Regex.Match(e.Message, @"no such table: ([\w.]+)");
-                MemoryStream body = new MemoryStream();
-                BinaryWriter b = new BinaryWriter(body, Encoding.Unicode);
-                b.Write(missing.Success ? 208 : 50000);
-                b.Write((byte)1);
-                b.Write((byte)16);
-                string text = missing.Success ? "Invalid object name '" + missing.Groups[1].Value + "'." : e.Message;
-                b.Write((ushort)text.Length);
-                b.Write(text.ToCharArray());
-                WriteBVarChar(b, "SQLEXPRESS");
-                WriteBVarChar(b, "");
-                b.Write(1);
-                w.Write(Error);
-                w.Write((ushort)body.Length);
-                w.Write(body.ToArray());
+                WriteToken(Error, b =>
+                {
+                    b.Write(missing.Success ? 208 : 50000);
+                    b.Write((byte)1);
+                    b.Write((byte)16);
+                    WriteUsVarChar(b, missing.Success ? "Invalid object name '" + missing.Groups[1].Value + "'." : e.Message);
+                    WriteBVarChar(b, "SQLEXPRESS");
+                    WriteBVarChar(b, "");
+                    b.Write(1);
+                });
                 WriteDone(done, DoneError, curCmd, 0);
                 return false;
             }
@@ -417,34 +411,29 @@ namespace SqlExpress
             }
             if (browse)
             {
-                MemoryStream names = new MemoryStream();
-                BinaryWriter n = new BinaryWriter(names, Encoding.Unicode);
-                foreach (string table in tables)
+                WriteToken(TabName, n =>
                 {
-                    n.Write((byte)1);
-                    n.Write((ushort)table.Length);
-                    n.Write(table.ToCharArray());
-                }
-                w.Write(TabName);
-                w.Write((ushort)names.Length);
-                w.Write(names.ToArray());
-                MemoryStream infos = new MemoryStream();
-                BinaryWriter f = new BinaryWriter(infos, Encoding.Unicode);
-                for (int i = 0; i < columns.Length; i++)
-                {
-                    Column c = columns[i];
-                    bool renamed = c.BaseName != null && c.BaseName != reader.GetName(i);
-                    f.Write((byte)(i + 1));
-                    f.Write((byte)(tables.IndexOf(c.Table) + 1));
-                    f.Write((byte)((c.Table == null ? 0x04 : 0) | (c.Key ? 0x08 : 0) | (renamed ? 0x20 : 0)));
-                    if (renamed)
+                    foreach (string table in tables)
                     {
-                        WriteBVarChar(f, c.BaseName);
+                        n.Write((byte)1);
+                        WriteUsVarChar(n, table);
                     }
-                }
-                w.Write(ColInfo);
-                w.Write((ushort)infos.Length);
-                w.Write(infos.ToArray());
+                });
+                WriteToken(ColInfo, f =>
+                {
+                    for (int i = 0; i < columns.Length; i++)
+                    {
+                        Column c = columns[i];
+                        bool renamed = c.BaseName != null && c.BaseName != reader.GetName(i);
+                        f.Write((byte)(i + 1));
+                        f.Write((byte)(tables.IndexOf(c.Table) + 1));
+                        f.Write((byte)((c.Table == null ? 0x04 : 0) | (c.Key ? 0x08 : 0) | (renamed ? 0x20 : 0)));
+                        if (renamed)
+                        {
+                            WriteBVarChar(f, c.BaseName);
+                        }
+                    }
+                });
             }
             return columns;
         }
@@ -467,6 +456,24 @@ namespace SqlExpress
             w.Write(status);
             w.Write(curCmd);
             w.Write(rows);
+        }
+
+        /// <summary>
+        /// A token whose body follows its two-byte length.
+        /// </summary>
+        void WriteToken(byte token, Action<BinaryWriter> fill)
+        {
+            MemoryStream body = new MemoryStream();
+            fill(new BinaryWriter(body, Encoding.Unicode));
+            w.Write(token);
+            w.Write((ushort)body.Length);
+            w.Write(body.ToArray());
+        }
+
+        static void WriteUsVarChar(BinaryWriter b, string text)
+        {
+            b.Write((ushort)text.Length);
+            b.Write(text.ToCharArray());
         }
 
         static void WriteBVarChar(BinaryWriter b, string text)
