@@ -80,15 +80,6 @@ namespace TaskCalendar.Tests
             return Field<PictureBox>(calendar, "pictureBox");
         }
 
-        /// <summary>
-        /// Moves the program to a date as a click on a mini calendar does.
-        /// </summary>
-        static void GoTo(Form1 form, DateTime date)
-        {
-            Call(form, "calendar_MiniCalendarClicked", null, new CalendarGrid.MiniCalendarClickedEventArgs(date));
-            Application.DoEvents();
-        }
-
         [Fact]
         public void StartShowsTodaysMonthMiniCalendarsAndTasks()
         {

@@ -69,6 +69,15 @@ namespace TaskCalendar.Tests
         }
 
         /// <summary>
+        /// Moves the program to a date as a click on a mini calendar does.
+        /// </summary>
+        public static void GoTo(Form1 form, DateTime date)
+        {
+            Call(form, "calendar_MiniCalendarClicked", null, new CalendarGrid.MiniCalendarClickedEventArgs(date));
+            Application.DoEvents();
+        }
+
+        /// <summary>
         /// Runs a parameterized statement (@p0, @p1, ...) and returns what it selects.
         /// </summary>
         public static DataTable Sql(string sql, params object[] values)

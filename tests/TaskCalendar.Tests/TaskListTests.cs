@@ -16,8 +16,7 @@ namespace TaskCalendar.Tests
         /// </summary>
         static tasklist.tasklist TaskListOn(Form1 form, DateTime day)
         {
-            Call(form, "calendar_MiniCalendarClicked", null, new CalendarGrid.MiniCalendarClickedEventArgs(day));
-            Application.DoEvents();
+            GoTo(form, day);
             return Field<tasklist.tasklist>(form, "taskList");
         }
 
