@@ -374,7 +374,7 @@ namespace CalendarGrid
                 // this mini calendar shows and the receiver can move the main calendar there.
                 dateTimeToNoteMainCal = _selectedDate.AddMonths(-1);
             }
-            else if (r1 == 2 || r1 == 0)
+            else if (r1 == 2)
             {
                 dateTimeToNoteMainCal = _selectedDate;
             }

@@ -174,14 +174,14 @@ namespace TaskCalendar.Tests
         }
 
         [Fact]
-        public void ClickingTheMainMonthLabelKeepsItsMonth()
+        public void ClickingTheMainMonthLabelMovesAllToTheNextMonth()
         {
             using (Form1 form = Open())
             {
                 GoTo(form, new DateTime(2031, 6, 15));
                 Raise(Field<Label>(Main(form), "lblMonthCurrent"), "OnMouseClick", At(new Point(5, 5)));
-                Assert.Equal("June , 2031", Shown(Main(form)));
-                Assert.Equal(new DateTime(2031, 6, 15), Field<DateTime>(Tasks(form), "todaysDate"));
+                Assert.Equal(new[] { "July , 2031", "June , 2031", "July , 2031", "August , 2031" }, Months(form));
+                Assert.Equal(new DateTime(2031, 7, 15), Field<DateTime>(Tasks(form), "todaysDate"));
             }
         }
 
