@@ -111,6 +111,7 @@ namespace CalendarGrid
         /// Uses the same 6 x 7 cell layout as boldedDates and arrayDates.
         /// </summary>
         int[,] contentInformer = new int[6, 7]; //create n array to check which dates have been tasked upon and to bold them
+        static bool databaseErrorShown; //one message for all calendars while the database fails
         #endregion
 
         DateTime _today = DateTime.Today; //for bolding
@@ -315,13 +316,20 @@ namespace CalendarGrid
                     }
                     catch (Exception e_sql)
                     {
-                        // On failure the cell keeps its earlier contentInformer value, which is 0
-                        // until it is first filled, and the message box can appear once for each
-                        // failing cell.
-                        MessageBox.Show("Error connecting to database. ContentInformer cannot be filled");
+                        // On failure no cell is marked, and the message box appears once, not for
+                        // each cell and repaint, until all cells are read again.
+                        con.Close();
+                        Array.Clear(contentInformer, 0, contentInformer.Length);
+                        if (!databaseErrorShown)
+                        {
+                            databaseErrorShown = true;
+                            MessageBox.Show("Error connecting to database. ContentInformer cannot be filled\n" + e_sql.Message);
+                        }
+                        return;
                     }
                 }
             }
+            databaseErrorShown = false;
         }
 
         /// <summary>
@@ -529,7 +537,7 @@ namespace CalendarGrid
             arrayDates = new DateTime[6, 7];
             Graphics g; //graphics stuff
             g = e.Graphics;
-            Pen p = new Pen(Color.Black);
+            Pen p = Pens.Black;
             #region days
 
             for (int i = 0; i <= 6; i++)
@@ -635,7 +643,8 @@ namespace CalendarGrid
                     {
                         // When the selected day is today the main calendar fills the cell red, so
                         // the number uses the black brush instead of the red selected-day brush.
-                        if (_selectedDate == _today)
+                        // Mini calendars draw today white and keep the red brush.
+                        if (_selectedDate == _today && r1 == 0)
                         {
                             // 1 means the database has at least one task on this date, and the
                             // number is drawn in the underlined font; 0 uses the plain bold one.
@@ -698,7 +707,8 @@ namespace CalendarGrid
 
                 // r1 picks the month this instance shows: 0 (main) and 2 show the month of
                 // _selectedDate, 1 the month before and any other value the month after.
-                // MiniCalendar_MouseClick uses the same offsets.
+                // MiniCalendar_MouseClick uses the same offsets for the mini calendars; a click on
+                // the main calendar's month label raises the month after.
                 dateCrnt = _selectedDate;
             }
             else //else mini-cals

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
@@ -116,6 +117,46 @@ namespace TaskCalendar.Tests
                 Assert.Equal(new DateTime(2026, 3, 8), dates[5, 6]);
                 Assert.True(Marked(main, new DateTime(2026, 2, 10)));
                 Assert.False(Marked(main, new DateTime(2026, 2, 11)));
+
+                // With the task table out of reach, the marks go and one message tells of it. A
+                // second message brings the table back, so that repeated ones come to an end.
+                HashSet<Form> boxes = new HashSet<Form>();
+                bool away = true;
+                Timer closer = new Timer();
+                closer.Interval = 50;
+                closer.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms.OfType<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                    {
+                        boxes.Add(box);
+                        CloseMessageBox(box);
+                    }
+                    if (boxes.Count > 1 && away)
+                    {
+                        away = false;
+                        Sql("alter table TableTaskAway rename to TableTask");
+                    }
+                };
+                Sql("alter table TableTask rename to TableTaskAway");
+                try
+                {
+                    closer.Start();
+                    for (int paint = 0; paint < 2; paint++)
+                    {
+                        Grid(main).Invalidate();
+                        Application.DoEvents();
+                    }
+                }
+                finally
+                {
+                    closer.Dispose();
+                    if (away)
+                    {
+                        Sql("alter table TableTaskAway rename to TableTask");
+                    }
+                }
+                Assert.Single(boxes);
+                Assert.False(Marked(main, new DateTime(2026, 2, 10)));
             }
         }
 
