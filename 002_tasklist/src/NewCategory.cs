@@ -65,6 +65,7 @@ namespace tasklist
                 ds2.Tables["User2"].Rows.Add(rNew);
                 // Only the added row is sent, as an INSERT.
                 da2.Update(ds2, "User2");
+                con.Close();
                 // Closing without setting DialogResult makes ShowDialog return Cancel. NewItem
                 // refills its category list on either result.
                 this.Close();
@@ -104,6 +105,7 @@ namespace tasklist
             }
             SqlCommandBuilder cb = new SqlCommandBuilder(da2);
             da2.Update(ds2, "User2");
+            con.Close();
             // Rebuilding the panel makes the checkbox indices match the table again after the
             // deletion.
             fillPanelWithChilds();
@@ -243,6 +245,7 @@ namespace tasklist
             da2 = new SqlDataAdapter(cmd);
             da2.Fill(ds2, "User2");
             int rows = ds2.Tables["User2"].Rows.Count;
+            con.Close();
 
             // Each box sits 20 pixels below the previous one; for example, the third box has Top =
             // 10 + 2 * 20 = 50.

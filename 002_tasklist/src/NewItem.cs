@@ -184,11 +184,11 @@ namespace tasklist
             this.btnSave.Size = new System.Drawing.Size(190, 23);
             this.btnSave.TabIndex = 5;
             this.btnSave.Text = "Save";
-            this.btnSave.MouseClick += new MouseEventHandler(this.btnSave_MouseClick);
+            this.btnSave.Click += new EventHandler(this.btnSave_MouseClick);
 
             this.btnReset.Location = new System.Drawing.Point(75, 232);
             this.btnReset.Text = "Reset";
-            this.btnReset.MouseClick += new MouseEventHandler(this.btnReset_MouseClick);
+            this.btnReset.Click += new EventHandler(this.btnReset_MouseClick);
             this.btnReset.Size = new System.Drawing.Size(100, 23);
 
             //form settings            
@@ -238,7 +238,7 @@ namespace tasklist
 
             StringBuilder daycat = new StringBuilder();
             daycat.Append("SELECT * From Categories");
-            // Uses the form's connection, so this must run after con.Open in NewItem_Load.
+            // Uses the form's connection, so this must run after NewItem_Load creates con.
             SqlCommand cmd8 = new SqlCommand(daycat.ToString(), con);
             da8 = new SqlDataAdapter(cmd8);
             da8.Fill(ds8, "User8");
@@ -289,6 +289,9 @@ namespace tasklist
             daNI = new SqlDataAdapter(cmd);
             daNI.Fill(dsNI, taskTable);
             int c = dsNI.Tables[taskTable].Rows.Count;
+            // The adapters open and close con themselves from here on, so it is not held open
+            // while the dialog is shown.
+            con.Close();
         }
         /// <summary>
         /// Adds a new task for the user and date to the database.
@@ -374,7 +377,7 @@ namespace tasklist
             }
         }
         //Clears the title and description fields
-        private void btnReset_MouseClick(object sender, MouseEventArgs e)
+        private void btnReset_MouseClick(object sender, EventArgs e)
         {
             txtBoxTitle.Clear();
             txtBoxDescription.Clear();
@@ -382,7 +385,7 @@ namespace tasklist
         /// <summary>
         /// Check if not empty and adds new task to the database
         /// </summary>
-        private void btnSave_MouseClick(object sender, MouseEventArgs e)
+        private void btnSave_MouseClick(object sender, EventArgs e)
         {
             string sunSign = txtBoxTitle.Text;
             string zSign = txtBoxDescription.Text;

@@ -210,6 +210,23 @@ namespace tasklist
                 //Clear the previous text boxes
                 if (txtTaskList != null)
                 {
+                    // Clear above only removes the old rows; their controls, fonts and images
+                    // are released here.
+                    for (int i = 0; i < txtTaskList.Length; i++)
+                    {
+                        txtTaskList[i].Font.Dispose();
+                        txtBoxTitle[i].Font.Dispose();
+                        lblCategory[i].Font.Dispose();
+                        pbCategory[i].BackgroundImage.Dispose();
+                        pbTime[i].BackgroundImage.Dispose();
+                        txtTaskList[i].Dispose();
+                        textBoxButtons[i].Dispose();
+                        txtBoxTitle[i].Dispose();
+                        lblCategory[i].Dispose();
+                        lblTime[i].Dispose();
+                        pbCategory[i].Dispose();
+                        pbTime[i].Dispose();
+                    }
                     txtTaskList = null;
                 }
                 if (textBoxButtons != null)
@@ -247,7 +264,7 @@ namespace tasklist
                         // box and the ds1 row.
                         txtTaskList[i].Name = i.ToString();
                         textBoxButtons[i].Name = i.ToString();
-                        textBoxButtons[i].MouseClick += new System.Windows.Forms.MouseEventHandler(this.TaskList_MouseClick);
+                        textBoxButtons[i].Click += new System.EventHandler(this.TaskList_MouseClick);
                         txtTaskList[i].Width = 400;
                         pbCategory[i].Width = 90;
 
@@ -482,7 +499,7 @@ namespace tasklist
                 txtTaskList[i].BackColor = Color.WhiteSmoke;
             }
 
-            private void TaskList_MouseClick(object sender, MouseEventArgs e)
+            private void TaskList_MouseClick(object sender, EventArgs e)
             {
                 // The button Name is the row index in the Tasks table. It is valid only until the
                 // next reload.
@@ -534,7 +551,7 @@ namespace tasklist
 
             public void SaveChangesFromForm2()
             {
-                // Body texts are copied before PrepareConnection replaces ds1 and da1.
+                // ds1 still holds the rows the boxes were built from, in the same order.
                 TextBox[] testBox = new TextBox[numberOfTxtBoxes];
 
                 int ar = 0;
@@ -545,12 +562,11 @@ namespace tasklist
                     ar++;
                 }
                 #region Saving changed Text to txtTaskList
-                PrepareConnection();
                 for (int q = 0; q < numberOfTxtBoxes; q++)
                 {
-                    // Rows are matched to boxes by position, so the reload must return the same
-                    // rows in the same order as when the boxes were built. Only column 3, the
-                    // body, is written. Title edits are not stored here.
+                    // Rows are matched to boxes by position, which holds because ds1 is not
+                    // reloaded here. Only column 3, the body, is written. Title edits are not
+                    // stored here.
                     DataRow newDBRow = ds1.Tables["Tasks"].Rows[q];
                     newDBRow[3] = testBox[q].Text;
                 }

@@ -190,7 +190,7 @@ namespace TaskCalendar.Tests
                 WhenShown("NewItem", dialog =>
                 {
                     Field<TextBox>(dialog, "txtBoxTitle").Text = "Plumber";
-                    Raise(Field<Button>(dialog, "btnSave"), "OnMouseClick", At(Point.Empty));
+                    Field<Button>(dialog, "btnSave").PerformClick();
                 });
                 Calendar main = Main(form);
                 Raise(Grid(main), "OnMouseDoubleClick", At(Centre(main, day)));
@@ -254,8 +254,8 @@ namespace TaskCalendar.Tests
                 Application.DoEvents();
                 Assert.False(Marked(Main(form), other));
 
-                Button delete = Tasks(form).Controls.OfType<Button>().Single(b => b.Text == "X");
-                Raise(delete, "OnMouseClick", At(Point.Empty));
+                Tasks(form).Controls.OfType<Button>().Single(b => b.Text == "X").PerformClick();
+                Application.DoEvents();
                 foreach (Calendar calendar in new[] { Main(form), Minis(form)[1] })
                 {
                     Assert.True(Marked(calendar, other));

@@ -32,7 +32,7 @@ namespace TaskCalendar.Tests
 
         static void Click(Form dialog, string button)
         {
-            Raise(Field<Button>(dialog, button), "OnMouseClick", At(Point.Empty));
+            Field<Button>(dialog, button).PerformClick();
         }
 
         [Fact]
@@ -176,13 +176,15 @@ namespace TaskCalendar.Tests
             using (Form1 form = Open())
             {
                 tasklist.tasklist list = TaskListOn(form, day);
+                // A task stored after the list was built keeps its own text when the list is saved.
+                AddTask(day, "Later", "other", "edit-later");
                 Field<ToolStripButton>(list, "tsBtn2").PerformClick();
                 TextBox text = Field<TextBox[]>(list, "txtTaskList")[0];
                 Assert.False(text.ReadOnly);
                 text.Text = "new";
                 Field<ToolStripButton>(list, "tsBtn3").PerformClick();
             }
-            Assert.Equal("new", Tasks(day).Single()[3]);
+            Assert.Equal(new[] { "new", "other" }, Tasks(day).Select(r => (string)r[3]).OrderBy(t => t));
         }
 
         [Fact]
@@ -194,7 +196,9 @@ namespace TaskCalendar.Tests
             using (Form1 form = Open())
             {
                 tasklist.tasklist list = TaskListOn(form, day);
-                Raise(Field<Button[]>(list, "textBoxButtons")[0], "OnMouseClick", At(Point.Empty));
+                TextBox[] before = Field<TextBox[]>(list, "txtTaskList");
+                Field<Button[]>(list, "textBoxButtons")[0].PerformClick();
+                Assert.All(before, t => Assert.True(t.IsDisposed));
                 Assert.DoesNotContain(" First", Texts<TextBox>(list));
                 Assert.Contains(" Second", Texts<TextBox>(list));
             }
