@@ -551,24 +551,14 @@ namespace tasklist
 
             public void SaveChangesFromForm2()
             {
-                // ds1 still holds the rows the boxes were built from, in the same order.
-                TextBox[] testBox = new TextBox[numberOfTxtBoxes];
-
-                int ar = 0;
-                while (ar < numberOfTxtBoxes)
-                {
-                    testBox[ar] = new TextBox();
-                    testBox[ar].Text = txtTaskList[ar].Text;
-                    ar++;
-                }
                 #region Saving changed Text to txtTaskList
                 for (int q = 0; q < numberOfTxtBoxes; q++)
                 {
-                    // Rows are matched to boxes by position, which holds because ds1 is not
-                    // reloaded here. Only column 3, the body, is written. Title edits are not
-                    // stored here.
+                    // Rows are matched to boxes by position: ds1 still holds the rows the boxes
+                    // were built from, in the same order. Only column 3, the body, is written.
+                    // Title edits are not stored here.
                     DataRow newDBRow = ds1.Tables["Tasks"].Rows[q];
-                    newDBRow[3] = testBox[q].Text;
+                    newDBRow[3] = txtTaskList[q].Text;
                 }
                 // The builder must exist on da1 before Update so it can generate the UPDATE
                 // commands.
