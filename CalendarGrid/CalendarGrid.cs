@@ -100,7 +100,7 @@ namespace CalendarGrid
 
         SolidBrush brushForDays; //for days (mo, tu, we)
 
-        int r1;
+        int calendarKind;
 
         #endregion
 
@@ -115,7 +115,7 @@ namespace CalendarGrid
         #endregion
 
         DateTime _today = DateTime.Today; //for bolding
-        int r; //also bolding
+        int dayKind; //also bolding
         DateTime[,] boldedDates = new DateTime[6, 7]; //also, mostly, bolding
 
 
@@ -150,8 +150,8 @@ namespace CalendarGrid
         }
 
         /// <summary>
-        /// i becomes r1: 0 builds the main calendar, 1 the previous-month mini calendar, 2 the
-        /// current-month one and any other value the next-month one.
+        /// i becomes calendarKind: 0 builds the main calendar, 1 the previous-month mini calendar,
+        /// 2 the current-month one and any other value the next-month one.
         /// </summary>
         public CalendarGrid(int i)
         {           
@@ -180,9 +180,9 @@ namespace CalendarGrid
         }
 
         //trigger
-        private void InitializeComponent(int r)
+        private void InitializeComponent(int kind)
         {
-            r1 = r;
+            calendarKind = kind;
             //to control few property of the calendar
             //initialize controls
             this.pictureBox = new System.Windows.Forms.PictureBox(); //to keep almost all the dates, te names to dates, etc
@@ -191,7 +191,7 @@ namespace CalendarGrid
 
             //these values are just estimated ones; you can get them from the wysiwyg html designer. or any way you like, as python.
 
-            if (r1 == 0)
+            if (calendarKind == 0)
             {
                 this.pictureBox.Location = new System.Drawing.Point(0, 30); //calendar 1.0
             }
@@ -209,14 +209,14 @@ namespace CalendarGrid
             this.pictureBox.MouseEnter += new System.EventHandler(this.Calendar_fix_MouseEnter);
             this.pictureBox.MouseLeave += new System.EventHandler(this.Calendar_fix_MouseLeave);
             this.pictureBox.BackColor = picBoxColor;
-            if (r1 != 0)
+            if (calendarKind != 0)
             {
                 this.pictureBox.MouseClick += new System.Windows.Forms.MouseEventHandler(this.MiniCalendar_MouseClick); //for triggerring to assign new date or to sync the mini cals with the main calendar
             }
             // 
             // lblMonthCurrent
             // 
-            if (r1 == 0)
+            if (calendarKind == 0)
             {
                 this.lblMonthCurrent.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
                 this.lblMonthCurrent.Location = new System.Drawing.Point(7, 7);
@@ -228,7 +228,7 @@ namespace CalendarGrid
             else
             {
                 this.lblMonthCurrent.Font = new System.Drawing.Font("Microsoft Sans Serif", 6.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-                if (r1 == 2)
+                if (calendarKind == 2)
                 {
                     this.lblMonthCurrent.Location = new System.Drawing.Point(5, 6);
                     this.lblMonthCurrent.Size = new System.Drawing.Size(190, 24);
@@ -267,7 +267,7 @@ namespace CalendarGrid
             this.Controls.Add(this.lblForBackground);
             this.Name = "ND_Calendar";
             this.Size = new System.Drawing.Size(640, 470);
-            this.Load += new System.EventHandler(this.ND_Calendarrr_Load);
+            this.Load += new System.EventHandler(this.ND_Calendar_Load);
             this.ResumeLayout(false);
             this.MouseEnter += new System.EventHandler(this.Calendar_fix_MouseEnter);
             this.MouseLeave += new System.EventHandler(this.Calendar_fix_MouseLeave);
@@ -301,7 +301,7 @@ namespace CalendarGrid
                         q.Parameters.Add(new SqlParameter("@TaskDate", boldedDates[ii, jj]));
 
                         da = new SqlDataAdapter(q);
-                        da.Fill(ds, "Tasks"); ;
+                        da.Fill(ds, "Tasks");
 
                         //cross check with database that if there is a task registered for the current date
                         if (ds.Tables["Tasks"].Rows.Count >= 1) //if the retrieve rows (i.e. rows at least equals one) are more than 1, then that means a task for the date has been registered and therefore create alert
@@ -341,7 +341,7 @@ namespace CalendarGrid
             int x = e.X;
             int y = e.Y;
             //initializing followings. Used for capturing date per click invocation
-            if (r1 != 0) //dismissal of mini cals
+            if (calendarKind != 0) //dismissal of mini cals
             {
                 
             }
@@ -376,13 +376,13 @@ namespace CalendarGrid
         private void MiniCalendar_MouseClick(object sender, MouseEventArgs e)
         {
             //if mouse is clicked on mini cals, then create new instantce of 'MiniCalendarClickedEventArgs', and raise the event
-            if (r1 == 1)
+            if (calendarKind == 1)
             {
                 // Uses the same offsets as dateRetriever, so the raised date falls in the month
                 // this mini calendar shows and the receiver can move the main calendar there.
                 dateTimeToNoteMainCal = _selectedDate.AddMonths(-1);
             }
-            else if (r1 == 2)
+            else if (calendarKind == 2)
             {
                 dateTimeToNoteMainCal = _selectedDate;
             }
@@ -430,7 +430,7 @@ namespace CalendarGrid
             int x = e.X;
             int y = e.Y;
             //initializing followings. Used for capturing date per click invocation
-            if (r1 != 0) //dismissal of mini cals (cuz mini cals are being dealt with in MiniCalendar_MouseClick)
+            if (calendarKind != 0) //dismissal of mini cals (cuz mini cals are being dealt with in MiniCalendar_MouseClick)
             {
             }
             else
@@ -544,11 +544,7 @@ namespace CalendarGrid
             {
                 g.FillRectangle(Brushes.Black, rectDays[i]); 
                 g.DrawRectangle(p, rectDays[i]);
-                string s = dayNamesShort[i];
-                // Inside this loop r is a local Rectangle that hides the r field; the field is set
-                // in the cell loop below.
-                Rectangle r = rectDays[i];
-                g.DrawString(s, p_DayFont, brushForDays, r, sfDayNames);
+                g.DrawString(dayNamesShort[i], p_DayFont, brushForDays, rectDays[i], sfDayNames);
             }
             #endregion
 
@@ -562,7 +558,7 @@ namespace CalendarGrid
                 {
                     Rectangle rectD;
                     #region for main form day place holders
-                    if (r1 == 0)
+                    if (calendarKind == 0)
                     {
                         // The number sits in the upper half of the cell, moved down 15 px on the
                         // main calendar and 5 px on mini calendars.
@@ -581,7 +577,7 @@ namespace CalendarGrid
                         monthDays[intCount] = datesPrvMonth[daysPrv - firstDay + count].Day.ToString();
                         intMonth = datesPrvMonth[daysPrv - firstDay + count].Month;
                         arrayDates[i, j] = datesPrvMonth[daysPrv - firstDay + count]; //initializing arrayDates[][] values with the above calculated date
-                        r = 0;
+                        dayKind = 0;
                     #endregion
 
                     #region current day working
@@ -594,11 +590,11 @@ namespace CalendarGrid
                         // when the instance is created.
                         if (datesCrntMonth[count - firstDay] == _today)
                         {
-                            r = 3; //make today clearly distinct from the selected date and also distinct from the rest (rest is white, selected is gray). So celan today I mean
+                            dayKind = 3; //make today clearly distinct from the selected date and also distinct from the rest (rest is white, selected is gray). So celan today I mean
                         }
                         else
                         {
-                            r = 1;
+                            dayKind = 1;
                         }
                         //rest of the days
                         monthDays[intCount] = datesCrntMonth[count - firstDay].Day.ToString();
@@ -610,20 +606,20 @@ namespace CalendarGrid
                         monthDays[intCount] = datesNxtMonth[count - (firstDay + daysCrnt)].Day.ToString();
                         intMonth = datesNxtMonth[count - (firstDay + daysCrnt)].Month;
                         arrayDates[i, j] = datesNxtMonth[count - (firstDay + daysCrnt)]; //initializing arrayDates[][] values with the above calculated date
-                        r = 0;
+                        dayKind = 0;
                     #endregion
                     }
                     #region background drawing of cal dates
-                    // r is 0 for days of the previous or next month (silver), 1 for days of the
-                    // shown month (white) and 3 for today. Only the main calendar (r1 == 0) fills
-                    // today red; mini calendars draw it white.
-                    if (r == 0)
+                    // dayKind is 0 for days of the previous or next month (silver), 1 for days of
+                    // the shown month (white) and 3 for today. Only the main calendar
+                    // (calendarKind == 0) fills today red; mini calendars draw it white.
+                    if (dayKind == 0)
                     {
                         g.FillRectangle(Brushes.Silver, rectDates[i, j]);
                     }
                     else
                     {
-                        if (r == 3 && r1 == 0)
+                        if (dayKind == 3 && calendarKind == 0)
                         {
                             g.FillRectangle(Brushes.Red, rectDates[i, j]);
                         }
@@ -644,7 +640,7 @@ namespace CalendarGrid
                         // When the selected day is today the main calendar fills the cell red, so
                         // the number uses the black brush instead of the red selected-day brush.
                         // Mini calendars draw today white and keep the red brush.
-                        if (_selectedDate == _today && r1 == 0)
+                        if (_selectedDate == _today && calendarKind == 0)
                         {
                             // 1 means the database has at least one task on this date, and the
                             // number is drawn in the underlined font; 0 uses the plain bold one.
@@ -685,7 +681,7 @@ namespace CalendarGrid
                     intCount++; //incrementor for 'boldedDates[][]' count
                 }
             }
-            if (r1 == 0) //only for main cal - display month i.e. month name at the same year too
+            if (calendarKind == 0) //only for main cal - display month i.e. month name at the same year too
             {
                 // The main calendar titles itself with the month of _selectedDate; mini calendars
                 // use dateCrnt, which carries their month offset.
@@ -702,10 +698,10 @@ namespace CalendarGrid
         private void dateRetriever()
         {
             //essentials are declared here
-            if (r1 == 0) //main calendar
+            if (calendarKind == 0) //main calendar
             {
 
-                // r1 picks the month this instance shows: 0 (main) and 2 show the month of
+                // calendarKind picks the month this instance shows: 0 (main) and 2 show the month of
                 // _selectedDate, 1 the month before and any other value the month after.
                 // MiniCalendar_MouseClick uses the same offsets for the mini calendars; a click on
                 // the main calendar's month label raises the month after.
@@ -713,11 +709,11 @@ namespace CalendarGrid
             }
             else //else mini-cals
             {
-                if (r1 == 1) //the 'previous' month calendar
+                if (calendarKind == 1) //the 'previous' month calendar
                 {
                     dateCrnt = _selectedDate.AddMonths(-1);
                 }
-                else if (r1 == 2) //the 'current' one (contrstes with 'previous' to indicate the month just before the main cal; so, outof the 2 minicals, this goes one step closer to main, i.e. the one clicked in left direction) 
+                else if (calendarKind == 2) //the 'current' one (contrstes with 'previous' to indicate the month just before the main cal; so, outof the 2 minicals, this goes one step closer to main, i.e. the one clicked in left direction) 
                 {
                     dateCrnt = _selectedDate;
                 }
@@ -793,7 +789,7 @@ namespace CalendarGrid
         }
 
         //use size for current calendar object (form) and accordingly adjust the size of grid
-        private void ND_Calendarrr_Load(object sender, EventArgs e)
+        private void ND_Calendar_Load(object sender, EventArgs e)
         {
             //when created to use in Designer, putting to size for whole 'this', and 2 other objects insidem then creates mess
             //so having a dedicated instance and making code flexibility as required helps it much
@@ -821,7 +817,7 @@ namespace CalendarGrid
         {
             rectDays = new Rectangle[7];
 
-            if (r1 == 0)
+            if (calendarKind == 0)
             {
                 xLeft = 7;
             }
@@ -835,7 +831,7 @@ namespace CalendarGrid
             // floor(630 / 7) = 90, so the last column ends at 7 + 7 * 90 = 637.
             xxWidth = (int)Math.Floor((xWidth - 10) / 7.0);
 
-            if (r1 != 2)
+            if (calendarKind != 2)
             {
                 // Six rows share the height left after the 20 px day-name row. With the default
                 // 470 px control the picture box is 440 high, giving floor(416 / 6) = 69, and the
@@ -850,7 +846,7 @@ namespace CalendarGrid
             //create the row for week-names
             for (int i = 0; i <= 6; i++)
             {
-                if (r1 == 0)
+                if (calendarKind == 0)
                 {
                     rectDays[i] = new Rectangle(xLeft, yTop, xxWidth, 20);
                 }
@@ -864,7 +860,7 @@ namespace CalendarGrid
             //create the other regions/rows insdie the grid
             Rectangle[,] rects = new Rectangle[6, 7];
 
-            if (r1 == 0)
+            if (calendarKind == 0)
             {
                 xLeft = 7;
             }
@@ -885,7 +881,7 @@ namespace CalendarGrid
                     rects[i, j] = r;
                 }
                 yTop = yTop + yyHeight;
-                if (r1 == 0)
+                if (calendarKind == 0)
                 {
                     xLeft = 7;
                 }
@@ -913,7 +909,7 @@ namespace CalendarGrid
             //and to mediate the brush for the rest
             brushNonSelectedDayFont = new SolidBrush(Color.Black);
             //different fonts for mini and max calendar, wysiwyg
-            if (r1 == 0)
+            if (calendarKind == 0)
             {
                 p_ApptFont = new Font(FontFamily.GenericSansSerif, 24.0f, FontStyle.Bold);
                 p_DayFont = new Font(FontFamily.GenericSansSerif, 12.0f, FontStyle.Bold);
