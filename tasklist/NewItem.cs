@@ -184,11 +184,11 @@ namespace tasklist
             this.btnSave.Size = new System.Drawing.Size(190, 23);
             this.btnSave.TabIndex = 5;
             this.btnSave.Text = "Save";
-            this.btnSave.Click += new EventHandler(this.btnSave_MouseClick);
+            this.btnSave.Click += new EventHandler(this.btnSave_Click);
 
             this.btnReset.Location = new System.Drawing.Point(75, 232);
             this.btnReset.Text = "Reset";
-            this.btnReset.Click += new EventHandler(this.btnReset_MouseClick);
+            this.btnReset.Click += new EventHandler(this.btnReset_Click);
             this.btnReset.Size = new System.Drawing.Size(100, 23);
 
             //form settings            
@@ -288,7 +288,6 @@ namespace tasklist
 
             daNI = new SqlDataAdapter(cmd);
             daNI.Fill(dsNI, taskTable);
-            int c = dsNI.Tables[taskTable].Rows.Count;
             // The adapters open and close con themselves from here on, so it is not held open
             // while the dialog is shown.
             con.Close();
@@ -377,7 +376,7 @@ namespace tasklist
             }
         }
         //Clears the title and description fields
-        private void btnReset_MouseClick(object sender, EventArgs e)
+        private void btnReset_Click(object sender, EventArgs e)
         {
             txtBoxTitle.Clear();
             txtBoxDescription.Clear();
@@ -385,10 +384,8 @@ namespace tasklist
         /// <summary>
         /// Check if not empty and adds new task to the database
         /// </summary>
-        private void btnSave_MouseClick(object sender, EventArgs e)
+        private void btnSave_Click(object sender, EventArgs e)
         {
-            string sunSign = txtBoxTitle.Text;
-            string zSign = txtBoxDescription.Text;
             // Saving is blocked only when both fields are empty; either one alone is enough.
             if ((this.txtBoxTitle.Text.Length == 0) && (this.txtBoxDescription.Text.Length == 0))
             {
@@ -396,7 +393,7 @@ namespace tasklist
             }
             else
             {
-                this.addNewTextBox(sunSign, zSign);
+                this.addNewTextBox(txtBoxTitle.Text, txtBoxDescription.Text);
                 this.Close();
             }
         }

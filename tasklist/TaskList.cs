@@ -79,8 +79,7 @@ namespace tasklist
             /// </summary>
             public void saveBtnClicked()
             {
-                TextBoxCleanedEventArgs temp20 = new TextBoxCleanedEventArgs(todaysDate);
-                this.OnEventHandler5(temp20);
+                this.OnEventHandler5(new TextBoxCleanedEventArgs(todaysDate));
             }
 
             /// <summary>
@@ -147,8 +146,7 @@ namespace tasklist
                 this.PerformLayout();
                 for (int i = 0; i < numberOfTxtBoxes; i++)
                 {
-                    TextBox temp = txtTaskList[i];
-                    this.Controls.Add(temp);
+                    this.Controls.Add(txtTaskList[i]);
                 }
             }
 
@@ -185,11 +183,9 @@ namespace tasklist
                 else
                 {
                     PrepareConnection();
-                    DateTime temporaryDateTime = todaysDate;
-                    PrepareTextBoxes(temporaryDateTime);
+                    PrepareTextBoxes(todaysDate);
                 }
-                TextBoxCleanedEventArgs temp20 = new TextBoxCleanedEventArgs( todaysDate);
-                this.OnEventHandler5(temp20);
+                this.OnEventHandler5(new TextBoxCleanedEventArgs(todaysDate));
             }
 
             private void GetTheUserName()
@@ -202,10 +198,9 @@ namespace tasklist
                 
                 // Clear also removes the toolstrip, which is added back after all rows.
                 this.Controls.Clear();
-                TextBox temporary = new TextBox();
                 // The first row starts below the toolstrip at the top.
                 int offsetSum = 28;
-                int test = 0;
+                int badgeLabelTop = 0;
                 int textLength = 0;
                 //Clear the previous text boxes
                 if (txtTaskList != null)
@@ -264,7 +259,7 @@ namespace tasklist
                         // box and the ds1 row.
                         txtTaskList[i].Name = i.ToString();
                         textBoxButtons[i].Name = i.ToString();
-                        textBoxButtons[i].Click += new System.EventHandler(this.TaskList_MouseClick);
+                        textBoxButtons[i].Click += new System.EventHandler(this.textBoxButtons_Click);
                         txtTaskList[i].Width = 400;
                         pbCategory[i].Width = 90;
 
@@ -320,8 +315,7 @@ namespace tasklist
                         // position, so the TableTask column order must not change.
                         string holder = ds1.Tables["Tasks"].Rows[i].ItemArray.GetValue(2).ToString();
 
-                        string[] splited = new string[2];
-                        splited = holder.Split(delimiterChar);
+                        string[] splited = holder.Split(delimiterChar);
                         // With no '|' in column 2, Split returns one element and the task gets no
                         // badge lookup.
                         if(splited.Length >1)
@@ -344,8 +338,8 @@ namespace tasklist
                                 else if(retrieveTaskCat(splited[1])[0].Length>0)
                                 {
                                     txtBoxTitle[i].Width = 350;
-                                    lblCategory[i].Location = new Point(5,test);
-                                    lblTime[i].Location = new Point(3, test);
+                                    lblCategory[i].Location = new Point(5,badgeLabelTop);
+                                    lblTime[i].Location = new Point(3, badgeLabelTop);
                                     textBoxButtons[i].Location = new Point(381, offsetSum+15);
                                     txtBoxTitle[i].Location = new Point(3, offsetSum + 17);
                                     txtTaskList[i].Location = new Point(3, offsetSum + 38);
@@ -381,7 +375,7 @@ namespace tasklist
                                     if (retrieveTaskCat(splited[1])[0].Equals("date"))
                                     {
                                         txtBoxTitle[i].Width = 350;
-                                        lblCategory[i].Location = new Point(5, test);
+                                        lblCategory[i].Location = new Point(5, badgeLabelTop);
                                         txtBoxTitle[i].Location = new Point(3, offsetSum + 17);
                                         textBoxButtons[i].Location = new Point(381, offsetSum + 15);
                                         txtTaskList[i].Location = new Point(3, offsetSum + 38);
@@ -394,8 +388,8 @@ namespace tasklist
                                     else if(retrieveTaskCat(splited[1])[0].Length>0)
                                     {
                                         txtBoxTitle[i].Width = 250;
-                                        lblCategory[i].Location = new Point(5, test);
-                                        lblTime[i].Location = new Point(3, test);
+                                        lblCategory[i].Location = new Point(5, badgeLabelTop);
+                                        lblTime[i].Location = new Point(3, badgeLabelTop);
                                         textBoxButtons[i].Location = new Point(381, offsetSum);
                                         txtBoxTitle[i].Location = new Point(3, offsetSum + 2);
                                         txtTaskList[i].Location = new Point(3, offsetSum + 23);
@@ -412,7 +406,7 @@ namespace tasklist
                                     else
                                     {
                                         txtBoxTitle[i].Width = 350;
-                                        lblCategory[i].Location = new Point(5, test);
+                                        lblCategory[i].Location = new Point(5, badgeLabelTop);
                                         txtBoxTitle[i].Location = new Point(3, offsetSum + 2);
                                         textBoxButtons[i].Location = new Point(381, offsetSum);
                                         txtTaskList[i].Location = new Point(3, offsetSum + 23);
@@ -437,8 +431,8 @@ namespace tasklist
                                     {
                                         // Only the time badge is added in this branch.
                                         txtBoxTitle[i].Width = 350;
-                                        lblCategory[i].Location = new Point(5, test);
-                                        lblTime[i].Location = new Point(3, test);
+                                        lblCategory[i].Location = new Point(5, badgeLabelTop);
+                                        lblTime[i].Location = new Point(3, badgeLabelTop);
                                         textBoxButtons[i].Location = new Point(381, offsetSum);
                                         txtBoxTitle[i].Location = new Point(3, offsetSum + 2);
                                         txtTaskList[i].Location = new Point(3, offsetSum+23);
@@ -489,21 +483,21 @@ namespace tasklist
 
             private void TaskList_MouseLeave(object sender, EventArgs e)
             {
-                int i = int.Parse(((TextBox)sender).Name.ToString());
+                int i = int.Parse(((TextBox)sender).Name);
                 txtTaskList[i].BackColor = Color.FromArgb(255, 240, 240, 240);
             }
 
             private void TaskList_MouseEnter(object sender, EventArgs e)
             {
-                int i = int.Parse(((TextBox)sender).Name.ToString());
+                int i = int.Parse(((TextBox)sender).Name);
                 txtTaskList[i].BackColor = Color.WhiteSmoke;
             }
 
-            private void TaskList_MouseClick(object sender, EventArgs e)
+            private void textBoxButtons_Click(object sender, EventArgs e)
             {
                 // The button Name is the row index in the Tasks table. It is valid only until the
                 // next reload.
-                int i = int.Parse(((Button)sender).Name.ToString());
+                int i = int.Parse(((Button)sender).Name);
                 // Creating the builder attaches it to da1 so Update can generate the DELETE. This
                 // needs the TableTask select to return a primary key.
                 SqlCommandBuilder scb = new SqlCommandBuilder(da1);
@@ -512,10 +506,8 @@ namespace tasklist
 
                 // Reload, because row indexes and positions shift after a delete.
                 PrepareConnection();
-                DateTime temporaryDateTime = todaysDate;
-                PrepareTextBoxes(temporaryDateTime);
-                TextBoxCleanedEventArgs temp20 = new TextBoxCleanedEventArgs(todaysDate);
-                this.OnEventHandler5(temp20);
+                PrepareTextBoxes(todaysDate);
+                this.OnEventHandler5(new TextBoxCleanedEventArgs(todaysDate));
             }
 
             /// <summary>
@@ -528,9 +520,9 @@ namespace tasklist
                 con = new System.Data.SqlClient.SqlConnection();
                 con.ConnectionString="Data Source=.\\SQLEXPRESS;Initial Catalog=UsersDB;Integrated Security=True";
                 con.Open();
-                string[] test = new string[2];
-                test[0] = "date";
-                test[1] = "appended";
+                string[] timeAndCategory = new string[2];
+                timeAndCategory[0] = "date";
+                timeAndCategory[1] = "appended";
 
                 ds11 = new DataSet();
                 StringBuilder sqlCmd5 = new StringBuilder();
@@ -542,11 +534,11 @@ namespace tasklist
                 da11.Fill(ds11, "taskCat");
                 if (ds11.Tables["taskCat"].Rows.Count > 0)
                 {
-                    test[0] = ds11.Tables["taskCat"].Rows[0].ItemArray.GetValue(1).ToString();
-                    test[1] = ds11.Tables["taskCat"].Rows[0].ItemArray.GetValue(2).ToString();
+                    timeAndCategory[0] = ds11.Tables["taskCat"].Rows[0].ItemArray.GetValue(1).ToString();
+                    timeAndCategory[1] = ds11.Tables["taskCat"].Rows[0].ItemArray.GetValue(2).ToString();
                 }
                 con.Close();
-                return test;
+                return timeAndCategory;
             }
 
             public void SaveChangesFromForm2()
